@@ -307,7 +307,7 @@ public class VoiceRepeater : MonoBehaviour {
              
             int posFirstSample = CheckSpeak();
 
-            if (!record) {
+            if (!record && posFirstSample >= 0) {
                 // On speech, the buffer is reset and recording starts from the first loud sample
                 // on the next frame.
                 if (posFirstSample >= 0) {
