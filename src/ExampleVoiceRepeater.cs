@@ -28,7 +28,7 @@ public class ExampleVoiceRepeater : MonoBehaviour {
         //Registering to voice events, this methods are optimal
         repeater.RegisterStartListen(StartListen);
         repeater.RegisterStartTalking(StartTalking);
-        repeater.UnRegisterEndTalking(StopTalking);
+        repeater.RegisterEndTalking(StopTalking);
         repeater.RegisterTalking(Talk);
         repeater.RegisterTalkingLevelMute(Mute);
 
