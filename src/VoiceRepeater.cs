@@ -147,7 +147,7 @@ public class VoiceRepeater : MonoBehaviour {
 
         // The write head of the ring buffer; new samples lie between posSamplesToPlay and this
         // position, wrapping past the end of the buffer.
-        posLastSample = Microphone.GetPosition(null);
+        posLastSample = Microphone.GetPosition(microphone);
 
         // Copies the whole buffer every frame into samplesToTest, which is sized samples ×
         // channels.
