@@ -25,16 +25,16 @@ public class ExampleVoiceRepeater : MonoBehaviour {
 
         repeater = GetComponent<VoiceRepeater>();
 
-        //Registering to voice events, this methods are optimal
-        repeater.RegisterStartListen(StartListen);
-        repeater.RegisterStartTalking(StartTalking);
-        repeater.RegisterEndTalking(StopTalking);
-        repeater.RegisterTalking(Talk);
-        repeater.RegisterTalkingLevelMute(Mute);
-
-        // Without microphone permission, init stays false and Update calls Init again every frame,
-        // and each retry adds another copy of every handler.
+        // Without microphone permission, init stays false and Update calls Init again every frame;
+        // the handlers are registered once, when permission is given.
         if (Application.HasUserAuthorization(UserAuthorization.Microphone)) {
+
+            //Registering to voice events, this methods are optimal
+            repeater.RegisterStartListen(StartListen);
+            repeater.RegisterStartTalking(StartTalking);
+            repeater.RegisterEndTalking(StopTalking);
+            repeater.RegisterTalking(Talk);
+            repeater.RegisterTalkingLevelMute(Mute);
 
             //start sample
             repeater.StartTalking(null,44100);

@@ -25,16 +25,16 @@ public class ExampleVoiceRepeaterSprite : MonoBehaviour {
 
         repeater = GetComponent<VoiceRepeater>();
 
-        //Registering to voice events, this methods are optimal
-        repeater.RegisterStartListen(StartListen);
-        repeater.RegisterStartTalking(StartTalking);
-        repeater.RegisterEndTalking(StopTalking);
-        repeater.RegisterTalking(Talk);
-        repeater.RegisterTalkingLevelMute(Mute);
-
-        // Without microphone permission, Init runs again every frame and registers another copy of
-        // each handler.
+        // Without microphone permission, Init runs again every frame; the handlers are registered
+        // once, when permission is given.
         if (Application.HasUserAuthorization(UserAuthorization.Microphone)) {
+
+            //Registering to voice events, this methods are optimal
+            repeater.RegisterStartListen(StartListen);
+            repeater.RegisterStartTalking(StartTalking);
+            repeater.RegisterEndTalking(StopTalking);
+            repeater.RegisterTalking(Talk);
+            repeater.RegisterTalkingLevelMute(Mute);
 
             repeater.StartTalking(null, 44100);
             debugTxt[0].SetActive(false);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -56,6 +57,14 @@ public class GameTests {
 
     private List<string> Played(string source) {
         return Printed(source + " plays \"").Select(rest => rest.Substring(0, rest.IndexOf('"'))).ToList();
+    }
+
+    /// <summary>
+    /// How many handlers the repeater on the object calls at speech start.
+    /// </summary>
+    private static int StartListenHandlers(string name) {
+        FieldInfo handlers = typeof(VoiceRepeater).GetField("startListenEvent", BindingFlags.Instance | BindingFlags.NonPublic);
+        return ((Delegate)handlers.GetValue(GameObject.Find(name).GetComponent<VoiceRepeater>())).GetInvocationList().Length;
     }
 
     [Fact]
@@ -129,6 +138,13 @@ public class GameTests {
 
         Assert.Single(Printed("microphone starts"));
         Assert.Equal(new[] { "Idle", "Listen", "Talk", "Idle" }, Printed("Player animation"));
+        Assert.Equal(1, StartListenHandlers("Character"));
+
+        Host.MicrophoneAllowed = false;
+        Do("tap ToSprite", "wait 1");
+        Host.MicrophoneAllowed = true;
+        Do("wait 1");
+        Assert.Equal(1, StartListenHandlers("Mouth"));
     }
 
     [Fact]
