@@ -12,11 +12,15 @@ public class BGMManager : MonoBehaviour {
 
 	// Use this for initialization
 	private void Awake () {
-		// Only the first instance becomes the shared one; a later copy stays alive but is never
-		// reached through instance.
+		// Only the first instance becomes the shared one; a later copy, from a scene loaded again, is
+		// destroyed.
 		if(instance == null)
 		{
 			instance = this;
+		}
+		else
+		{
+			Destroy(gameObject);
 		}
 		// Keeps this object across scene loads so that instance still points to a live object
 		// after a scene change.

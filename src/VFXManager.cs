@@ -15,6 +15,10 @@ public class VFXManager : MonoBehaviour {
 		{
 			instance = this;
 		}
+		else
+		{
+			Destroy(gameObject);
+		}
 		DontDestroyOnLoad(this);
 	}
 	

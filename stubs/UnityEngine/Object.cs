@@ -19,6 +19,13 @@ namespace UnityEngine {
             gameObject.kept = true;
         }
 
+        /// <summary>
+        /// Destroys the GameObject at once, with its components.
+        /// </summary>
+        public static void Destroy(Object target) {
+            ((GameObject)target).Destroy();
+        }
+
         // A destroyed object counts as null, as in the engine.
         public static bool operator ==(Object a, Object b) {
             if (!a || !b) return !a && !b;
