@@ -301,10 +301,6 @@ public class VoiceRepeater : MonoBehaviour {
 		}
 		
         if (readyToRecord) {
-            int pos = posLastSample - 1;
-
-            if (pos < 0) pos = 0;
-             
             int posFirstSample = CheckSpeak();
 
             if (!record && posFirstSample >= 0) {
