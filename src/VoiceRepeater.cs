@@ -194,20 +194,19 @@ public class VoiceRepeater : MonoBehaviour {
 			return;
 		}
 		
-        // This local is the buffer length, the end of the ring; this.posLastSample is the write
-        // head.
-        int posLastSample = samplesToTest.Length;
+        // posMaxSamples is the buffer length, the end of the ring; posLastSample is the write head.
+        int posMaxSamples = samplesToTest.Length;
 
         // When the buffer has wrapped, samples are read to its end and then from 0 up to the head.
         // For example, with the last read at 40000 and the head at 3000 in a 44100-sample buffer,
         // it copies 40000..44099 and then 0..2999.
-        if (posSamplesToPlay > this.posLastSample) {
-            CopySamples(posSamplesToPlay, posLastSample);
+        if (posSamplesToPlay > posLastSample) {
+            CopySamples(posSamplesToPlay, posMaxSamples);
             posSamplesToPlay = 0;
         }
 
-        CopySamples(posSamplesToPlay, this.posLastSample);
-        posSamplesToPlay = this.posLastSample;
+        CopySamples(posSamplesToPlay, posLastSample);
+        posSamplesToPlay = posLastSample;
     }
 
     private void CopySamples(int ini, int max) {
